@@ -5,6 +5,9 @@ using Ixvino.WPFUserControl.Commons;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Drawing;
 
 namespace Ixvino.WPFUserControl
 {
@@ -19,19 +22,19 @@ namespace Ixvino.WPFUserControl
         /// 消息內容
         /// </summary>
         public static readonly DependencyProperty MessageProperty =
-            DependencyProperty.Register("Message", typeof(string), typeof(PermissionReminder), new FrameworkPropertyMetadata(string.Empty));
+            DependencyProperty.Register("Message", typeof(string), typeof(MessageView), new FrameworkPropertyMetadata(string.Empty));
 
         /// <summary>
         /// 返回結果<seealso cref="Result"/>
         /// </summary>
         public static readonly DependencyProperty ResultProperty =
-            DependencyProperty.Register("Result", typeof(MessageResult), typeof(PermissionReminder), new FrameworkPropertyMetadata(MessageResult.Cancel));
+            DependencyProperty.Register("Result", typeof(MessageResult), typeof(MessageView), new FrameworkPropertyMetadata(MessageResult.Cancel));
 
         /// <summary>
         /// 圖片類型<seealso cref="MessageImage"/>
         /// </summary>
         public static readonly DependencyProperty ImageTypeProperty =
-            DependencyProperty.Register("ImageType", typeof(MessageImage), typeof(PermissionReminder), new FrameworkPropertyMetadata(MessageImage.None));
+            DependencyProperty.Register("ImageType", typeof(MessageImage), typeof(MessageView), new FrameworkPropertyMetadata(MessageImage.None));
 
         /// <summary>
         /// 消息內容
@@ -82,8 +85,35 @@ namespace Ixvino.WPFUserControl
             set
             {
                 SetValue(ImageTypeProperty, value);
+                image.Source = GetSystemIcon(value);
                 NotifyPropertyChanged("ImageType");
             }
+        }
+
+        /// <summary>
+        /// 取得與圖片類型相符的系統圖示;None 時不顯示
+        /// </summary>
+        private static ImageSource GetSystemIcon(MessageImage imageType)
+        {
+            Icon icon;
+            switch (imageType)
+            {
+                case MessageImage.Information:
+                    icon = SystemIcons.Information;
+                    break;
+                case MessageImage.Question:
+                    icon = SystemIcons.Question;
+                    break;
+                case MessageImage.Warning:
+                    icon = SystemIcons.Warning;
+                    break;
+                case MessageImage.Error:
+                    icon = SystemIcons.Error;
+                    break;
+                default:
+                    return null;
+            }
+            return Imaging.CreateBitmapSourceFromHIcon(icon.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
         }
 
         #endregion

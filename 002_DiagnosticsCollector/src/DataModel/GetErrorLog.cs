@@ -42,8 +42,9 @@ namespace DiagnosticsCollector.DataModel
             try
             {
                 // When the install path lookup fails, GetInstallPath returns an empty string and
-                // this becomes "\Log\".
-                string path = String.Format(@"{0}\Log\", GetInstallPath());
+                // this becomes "\Log\". The platform's separator keeps the file names that
+                // GetFiles returns, and the WorkingDirectory below, valid under Mono too.
+                string path = String.Format(@"{0}{1}Log{1}", GetInstallPath(), System.IO.Path.DirectorySeparatorChar);
                 if (System.IO.Directory.Exists(path))
                 {
                     var fileList = System.IO.Directory.GetFiles(path);
@@ -59,8 +60,9 @@ namespace DiagnosticsCollector.DataModel
                                 String copyFileName = file.Replace(path, "");
                                 process.StartInfo.FileName = "xcopy.exe";
                                 // /I makes xcopy treat the SqlLog target as a folder and create it
-                                // on the first copy.
-                                process.StartInfo.Arguments = String.Format("\"{0}\" \"{1}\\SqlLog\\\" /E /I", copyFileName, fd.ForderPath);
+                                // on the first copy. The backslash before the closing quote is
+                                // doubled, so the argument ends in one backslash, not in a quote.
+                                process.StartInfo.Arguments = String.Format("\"{0}\" \"{1}\\SqlLog\\\\\" /E /I", copyFileName, fd.ForderPath);
                                 process.StartInfo.WorkingDirectory = path;
                                 process.StartInfo.UseShellExecute = false;
                                 process.StartInfo.RedirectStandardInput = true;
