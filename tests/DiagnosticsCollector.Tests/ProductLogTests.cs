@@ -28,7 +28,7 @@ namespace DiagnosticsCollector.Tests
                 HostName = server.HostName,
                 Account = SqlServerStandIn.Account,
                 PassWord = SqlServerStandIn.Password,
-                ForderPath = SqlServerStandIn.NewFolder(),
+                ForderPath = server.NewFolder(),
                 StartDate = new DateTime(2026, 12, 5),
                 EndDate = new DateTime(2026, 12, 14),
             };

@@ -57,7 +57,7 @@ namespace DiagnosticsCollector.Tests
                 HostName = _server.HostName,
                 Account = SqlServerStandIn.Account,
                 PassWord = password,
-                OutPutPath = SqlServerStandIn.NewFolder(),
+                OutPutPath = _server.NewFolder(),
                 StartDate = new DateTime(2026, 12, 5),
                 EndDate = new DateTime(2026, 12, 14),
             };

@@ -42,7 +42,8 @@ namespace DiagnosticsCollector.Tests
 
         internal SqlServerStandIn(params string[] databases)
         {
-            Root = NewFolder();
+            Root = Path.Combine(Path.GetTempPath(), "dc-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Root);
             foreach (string database in databases)
             {
                 File.WriteAllText(Path.Combine(Root, database + ".xml"), Databases[database]);
@@ -62,11 +63,11 @@ namespace DiagnosticsCollector.Tests
         }
 
         /// <summary>
-        /// A new empty folder under the temp folder.
+        /// A new empty folder in the root folder, removed with it.
         /// </summary>
-        public static string NewFolder()
+        public string NewFolder()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "dc-tests-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Root, "out-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             return folder;
         }
