@@ -14,9 +14,8 @@ namespace Ixvino.WPFUserControl.Commons
         /// <param name="item">加入的項目</param>
         public static void AddItemAtOwner(TreeView treeView, TreeViewItem item)
         {
-            TreeViewItem selected = treeView.SelectedItem as TreeViewItem;
-            ItemsControl owner = selected == null ? null : ItemsControl.ItemsControlFromItemContainer(selected);
-            (owner ?? treeView).Items.Add(item);
+            ItemsControl owner = ItemsControl.ItemsControlFromItemContainer(treeView.SelectedItem as TreeViewItem) ?? treeView;
+            owner.Items.Add(item);
         }
 
         /// <summary>
