@@ -1,7 +1,8 @@
 // Stand-in for Microsoft SQL Server, which this machine lacks and no registry serves.
 // A console program that listens on 127.0.0.1 and speaks just enough TDS 7.4 for
 // System.Data.SqlClient: PRELOGIN without encryption, LOGIN7 against one login, SQL batches and
-// sp_executesql calls, answered with NVARCHAR result sets, DONE and ERROR tokens.
+// sp_executesql calls with NVARCHAR and DATETIME parameters, answered with NVARCHAR result sets,
+// DONE and ERROR tokens.
 // Usage: mono SqlServerStandIn.exe <port> <root folder> <login> <password>
 // Each <Database>.xml in the root folder is one database, read as a DataSet; master is the default.
 // It runs the queries DiagnosticsCollector sends: SELECT @@version, SELECT [TOP n] * FROM <table>
@@ -330,6 +331,13 @@ namespace SqlServerStandIn
                 names.Add(Encoding.Unicode.GetString(reader.ReadBytes(reader.ReadByte() * 2)));
                 reader.ReadByte();
                 byte type = reader.ReadByte();
+                if (type == 0x6F)
+                {
+                    // DATETIMN: days since 1900-01-01 and three-hundredths of a second since midnight.
+                    reader.ReadByte();
+                    values.Add(reader.ReadByte() == 0 ? null : new DateTime(1900, 1, 1).AddDays(reader.ReadInt32()).AddMilliseconds(reader.ReadUInt32() * 10 / 3.0).ToString("s", CultureInfo.InvariantCulture));
+                    continue;
+                }
                 if (type != 0xE7 && type != 0xEF)
                 {
                     throw new SqlError(40000, string.Format("The SQL Server stand-in does not support parameters of TDS type 0x{0:X2}.", type));

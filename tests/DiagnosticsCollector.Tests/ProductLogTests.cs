@@ -57,7 +57,7 @@ namespace DiagnosticsCollector.Tests
             new GetProductLog(fd).GetLogMessage();
 
             Assert.Contains("SqlServerStandIn", Export(fd, "Version.xml"));
-            Assert.Contains("before start", Export(fd, "LogMessage.xml"));
+            Assert.DoesNotContain("before start", Export(fd, "LogMessage.xml"));
             Assert.Contains("after start", Export(fd, "LogMessage.xml"));
             Assert.Contains("COM3", Export(fd, "Configuration.xml"));
             Assert.Contains("alarm after start", Export(fd, "AlarmRecord.xml"));
@@ -65,6 +65,7 @@ namespace DiagnosticsCollector.Tests
             Assert.Contains("2026-12-12T10:00:00", Export(fd, "NotifyRecord.xml"));
             Assert.Contains("0912345678", Export(fd, "NotifyTarget.xml"));
             Assert.Contains("service started", Export(fd, "SystemLog.xml"));
+            Assert.DoesNotContain("service stopped", Export(fd, "SystemLog.xml"));
         }
 
         [Fact]

@@ -25,7 +25,8 @@ namespace DiagnosticsCollector.Tests
                 + "<AlarmRecord><EventStamp>2026-12-11T09:00:00</EventStamp><Message>alarm after start</Message></AlarmRecord>"
                 + "<NotifyRecord><CreateTime>2026-12-12T10:00:00</CreateTime><Target>operator</Target></NotifyRecord>"
                 + "<NotifyTarget><Name>operator</Name><Phone>0912345678</Phone></NotifyTarget>"
-                + "<SystemLog><Message>service started</Message></SystemLog></IxvinoNotificationSystem>",
+                + "<SystemLog><LogTime>2026-12-01T07:00:00</LogTime><Message>service stopped</Message></SystemLog>"
+                + "<SystemLog><LogTime>2026-12-10T07:00:00</LogTime><Message>service started</Message></SystemLog></IxvinoNotificationSystem>",
             ["ATC"] = "<ATC><Configuration><Name>TrendInterval</Name><Value>60</Value></Configuration></ATC>",
             ["AECDB"] = "<AECDB><Configuration><Name>AlarmRetention</Name><Value>30</Value></Configuration></AECDB>",
         };

@@ -32,16 +32,17 @@ namespace DiagnosticsCollector.Common
             try
             {
                 // The path is fixed to the x86 folder, so on a machine without it nothing is
-                // copied. The xcopy exit code is not checked.
+                // copied.
                 Process process = new Process { StartInfo = { FileName = "xcopy.exe", Arguments = String.Format("\"C:\\Program Files (x86)\\Common Files\\Pridator\" \"{0}\\Pridator\" /E /I", path), UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, CreateNoWindow = true } };
 
                 process.Start();
                 process.StandardInput.Close();
                 process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
+                // xcopy exits with 0 only when it has copied the files.
+                bool copied = process.ExitCode == 0;
                 process.Close();
-                // Returns true whenever xcopy starts, even if it copied nothing.
-                return true;
+                return copied;
 
             }
             catch (Exception ex)

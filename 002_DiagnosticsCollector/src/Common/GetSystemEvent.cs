@@ -39,10 +39,9 @@ namespace DiagnosticsCollector.Common
                 // day. Example: start 2014-05-10 08:00 gives 2014-05-09 08:00.
                 var startTimeOneDayAfter = startTime.AddDays(-1);
          
-                // Times are formatted without a zone, while SystemTime in event XML is UTC, so the
-                // window may shift by the local UTC offset.
-                var json = startTimeOneDayAfter.ToString("yyyy-MM-ddTHH:mm:ss");
-                var end = endTime.ToString("yyyy-MM-ddTHH:mm:ss");
+                // SystemTime in event XML is UTC, so the local times are converted to UTC first.
+                var json = startTimeOneDayAfter.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss");
+                var end = endTime.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss");
 
          
                 try

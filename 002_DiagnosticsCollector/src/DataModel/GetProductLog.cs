@@ -81,10 +81,10 @@ namespace DiagnosticsCollector.DataModel
             // connections.
             _connectionStorageString.InitialCatalog = "LogMessage";
 
-            // Dates are sent as strings in this format, so SQL Server converts them; the result
-            // depends on the server's date settings.
-            string queryStartTime = fd.StartDate.ToString("yyyy/MM/dd HH:mm:ss");
-            string queryEndTime = fd.EndDate.ToString("yyyy/MM/dd HH:mm:ss");
+            // Dates are sent as DateTime parameters, so neither the culture nor the server's date
+            // settings change them.
+            DateTime queryStartTime = fd.StartDate;
+            DateTime queryEndTime = fd.EndDate;
 
             using (SqlConnection connLogExpress = new SqlConnection())
             {
@@ -93,9 +93,9 @@ namespace DiagnosticsCollector.DataModel
                     connLogExpress.ConnectionString = _connectionStorageString.ConnectionString;
                     connLogExpress.Open();
 
-                    // No WHERE clause, so the @startdate parameter below is unused and the 5000
-                    // rows are not filtered by date. TOP without ORDER BY gives no set order.
-                    const string CommadnTextLogExpress = @"SELECT TOP 5000 * FROM [LogMessage].[dbo].[Log]";
+                    // Only StartDate bounds this query, as in the other exports. TOP without ORDER
+                    // BY gives no set order.
+                    const string CommadnTextLogExpress = @"SELECT TOP 5000 * FROM [LogMessage].[dbo].[Log] WHERE [LogMessage].[dbo].[Log].LogTime > @startdate";
 
                     using (SqlCommand commandProductLog = new SqlCommand(CommadnTextLogExpress, connLogExpress))
                     {
@@ -207,8 +207,8 @@ namespace DiagnosticsCollector.DataModel
                         }
                     }
 
-                    // No WHERE clause, so @startdate is unused here too.
-                    const string CommandTextSystemLog = @"SELECT TOP 5000 * FROM [IxvinoNotificationSystem].[dbo].[SystemLog]";
+                    // Only StartDate bounds this query too.
+                    const string CommandTextSystemLog = @"SELECT TOP 5000 * FROM [IxvinoNotificationSystem].[dbo].[SystemLog] WHERE [IxvinoNotificationSystem].[dbo].[SystemLog].LogTime > @startdate";
 
                     using (SqlCommand commandSystemLog = new SqlCommand(CommandTextSystemLog, connNotificationSystem))
                     {
@@ -275,7 +275,7 @@ namespace DiagnosticsCollector.DataModel
             }
 
             // Only the start time is used here; EndDate plays no part.
-            string queryStartTime = fd.StartDate.ToString("yyyy/MM/dd HH:mm:ss");
+            DateTime queryStartTime = fd.StartDate;
             using (SqlConnection connNotificationSystem = new SqlConnection())
             {
                 try

@@ -82,11 +82,14 @@ namespace DiagnosticsCollector.View
 		/// </summary>
 		private void _vm_OnBrowseEventCompleted()
 		{
-			System.Windows.Forms.FolderBrowserDialog fd = new System.Windows.Forms.FolderBrowserDialog();
-			// The dialog result is ignored, so cancelling the dialog sets OutPutPath to an empty
-			// string.
-			fd.ShowDialog();
-			_vm.FieldData.OutPutPath = fd.SelectedPath;
+			using (System.Windows.Forms.FolderBrowserDialog fd = new System.Windows.Forms.FolderBrowserDialog())
+			{
+				// Cancelling the dialog keeps the path chosen before.
+				if (fd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+				{
+					_vm.FieldData.OutPutPath = fd.SelectedPath;
+				}
+			}
 		}
 
 		private void source_Closing(object sender, System.ComponentModel.CancelEventArgs e)

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Xml;
@@ -139,7 +140,7 @@ namespace DiagnosticsCollector.ViewModel
 		#endregion
 
 		#region Methods.
-		internal void RunAnalysis()
+		internal async void RunAnalysis()
 		{
 			// Cleared first so the wait below sees only the result of this run's connection test.
 			_connectStatus = false;
@@ -154,15 +155,13 @@ namespace DiagnosticsCollector.ViewModel
 				//Test connection SQL Server.
 				TestEnabledConnect = false;
 				BusySmallStatus = Visibility.Visible;
-				// TestConnectFunc starts a background thread and returns at once, so the two lines
-				// after it reset the UI before the test has finished.
-				TestConnectFunc();
+				// TestConnectFunc starts a background thread and returns it; the UI thread awaits its
+				// end, however long the connection takes, before it reads _connectStatus.
+				Thread testConnectThread = TestConnectFunc();
+				await Task.Run(() => testConnectThread.Join());
 				TestEnabledConnect = true;
 				BusySmallStatus = Visibility.Hidden;
 
-				// Waits up to 1.5 seconds for the background test to set _connectStatus; a slower
-				// connection is treated as a failure.
-				SpinWait.SpinUntil(() => _connectStatus, 1500);
 				if (_connectStatus)
 				{
 					//Check the days, if the days exceed 14 days, it will prompt message.
@@ -297,9 +296,8 @@ namespace DiagnosticsCollector.ViewModel
 						_runAnalysisThread.DisableComObjectEagerCleanup();
 						//Record the user operator into log message.
 						string message = "已執行的任務已取消";
-						// This assignment replaces the whole log text with the single cancellation
-						// line.
-						_fieldData.LogText = string.Format("{0} {1}\n", DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"), message);
+						// The cancellation line is added to the log text.
+						_fieldData.LogText += string.Format("{0} {1}\n", DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"), message);
 					}
 
 					//Cancle the job and terminal msinfo32, it also keep from create folder to zip package.
@@ -347,7 +345,7 @@ namespace DiagnosticsCollector.ViewModel
 			}
 		}
 
-		private void TestConnectFunc()
+		private Thread TestConnectFunc()
 		{
 			if (!(string.IsNullOrEmpty(_fieldData.HostName) || string.IsNullOrEmpty(_fieldData.Account) || string.IsNullOrEmpty(PasswordHandler.Invoke())))
 			{
@@ -371,10 +369,12 @@ namespace DiagnosticsCollector.ViewModel
 					TestEnabledConnect = true;
 				});
 				testConnectThread.Start();
+				return testConnectThread;
 			}
 			else
 			{
 				ConnectEventCompleted?.Invoke();
+				return null;
 			}
 		}
 
@@ -441,9 +441,8 @@ namespace DiagnosticsCollector.ViewModel
 				// resolved while loading.
 				objConfig.XmlResolver = null;
 				ObservableCollection<string> objProductList = new ObservableCollection<string>();
-				// The path is built from the current directory, not the executable's folder, so it
-				// depends on where the process was started.
-				string productFolder = string.Format("{0}\\Product.xml", Directory.GetCurrentDirectory());
+				// The path is built from the executable's folder, wherever the process was started.
+				string productFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Product.xml");
 				if (File.Exists(productFolder))
 				{
 					objConfig.Load(productFolder);
@@ -465,8 +464,8 @@ namespace DiagnosticsCollector.ViewModel
 			}
 			catch (Exception)
 			{
-				// Any load or parse error gives null, which leaves the combo box without items.
-				return null;
+				// Any load or parse error gives the default product, as a missing file does.
+				return new ObservableCollection<string> { "MessageGatewaySystem" };
 			}
 		}
 
@@ -481,17 +480,19 @@ namespace DiagnosticsCollector.ViewModel
 					ObservableCollection<string> instanceNames = new ObservableCollection<string>();
 					// The key's value names are the instance names; MSSQLSERVER denotes the
 					// default instance.
-					RegistryKey instanceKey = hklm.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server\Instance Names\SQL", false);
-					if (instanceKey == null)
+					using (RegistryKey instanceKey = hklm.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server\Instance Names\SQL", false))
 					{
+						if (instanceKey == null)
+						{
+							return instanceNames;
+						}
+
+						foreach (var instanceName in instanceKey.GetValueNames())
+						{
+							instanceNames.Add(instanceName);
+						}
 						return instanceNames;
 					}
-
-					foreach (var instanceName in instanceKey.GetValueNames())
-					{
-						instanceNames.Add(instanceName);
-					}
-					return instanceNames;
 				}
 			}
 			catch (Exception)
