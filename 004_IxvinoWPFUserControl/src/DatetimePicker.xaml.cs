@@ -35,7 +35,31 @@ namespace Ixvino.WPFUserControl
         /// </summary>
         public static readonly DependencyProperty SelectedDateTimeProperty =
             DependencyProperty.Register("SelectedDateTime", typeof(DateTime),
-            typeof(DatetimePicker), new FrameworkPropertyMetadata(DateTime.Now, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            typeof(DatetimePicker), new FrameworkPropertyMetadata(new DateTime(), FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, SelectedDateTimeChanged));
+
+        /// <summary>
+        /// Shows a value set from outside, such as by the bound source, in the calendar and the
+        /// boxes; GetSelectDateTime sets it with the handlers detached and is skipped.
+        /// </summary>
+        private static void SelectedDateTimeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            DatetimePicker picker = (DatetimePicker)d;
+            if (picker._handlersAdded)
+            {
+                DateTime value = (DateTime)e.NewValue;
+                picker.RemoveTimeHandler();
+                picker.dateCalendar.SelectedDate = value.Date;
+                picker.hourTextBox.Text = value.Hour.ToString();
+                picker.minuteTextBox.Text = value.Minute.ToString();
+                picker.secondTextBox.Text = value.Second.ToString();
+                picker.GetSelectDateTime();
+            }
+        }
+
+        /// <summary>
+        /// 日曆與時間框的事件是否已加入
+        /// </summary>
+        private bool _handlersAdded;
 
         /// <summary>
         /// 選中的時間日期 
@@ -67,6 +91,7 @@ namespace Ixvino.WPFUserControl
             minuteTextBox.TextChanged -= new TextChangedEventHandler(minuteTextBox_TextChanged);
 
             secondTextBox.TextChanged -= new TextChangedEventHandler(secondTextBox_TextChanged);
+            _handlersAdded = false;
         }
 
 
@@ -79,6 +104,7 @@ namespace Ixvino.WPFUserControl
             hourTextBox.TextChanged += new TextChangedEventHandler(hourTextBox_TextChanged);
             minuteTextBox.TextChanged += new TextChangedEventHandler(minuteTextBox_TextChanged);
             secondTextBox.TextChanged += new TextChangedEventHandler(secondTextBox_TextChanged);
+            _handlersAdded = true;
         }
         /// <summary>
         /// 獲取當前選取時間日期
@@ -464,15 +490,16 @@ namespace Ixvino.WPFUserControl
         /// <param name="e"></param>
         private void getNowButton_Click(object sender, RoutedEventArgs e)
         {
+            // The clock is read once, so the date and the three boxes show the same moment.
+            DateTime now = DateTime.Now;
             // Setting the calendar raises SelectedDatesChanged, which rebuilds the value before
             // the three boxes are updated.
-            dateCalendar.SelectedDate = DateTime.Now;
+            dateCalendar.SelectedDate = now;
 
-            // Each box write raises its own rebuild, and DateTime.Now is read once per field, so
-            // the parts can straddle a second boundary.
-            hourTextBox.Text = DateTime.Now.ToString("HH");
-            minuteTextBox.Text = DateTime.Now.ToString("mm");
-            secondTextBox.Text = DateTime.Now.ToString("ss");
+            // Each box write raises its own rebuild.
+            hourTextBox.Text = now.ToString("HH");
+            minuteTextBox.Text = now.ToString("mm");
+            secondTextBox.Text = now.ToString("ss");
         }
 
         #endregion

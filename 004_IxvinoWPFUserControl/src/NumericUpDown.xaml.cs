@@ -17,7 +17,26 @@ namespace Ixvino.WPFUserControl
         /// 当前用户控制值
         /// </summary>
         public static readonly DependencyProperty NumValueProperty =
-                DependencyProperty.Register("NumValue", typeof(System.Int32), typeof(NumericUpDown), new FrameworkPropertyMetadata(0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                DependencyProperty.Register("NumValue", typeof(System.Int32), typeof(NumericUpDown), new FrameworkPropertyMetadata(0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, NumValueChanged, CoerceNumValue));
+
+        /// <summary>
+        /// A value set through a binding or in XAML, which skips the CLR setter, is shown in the
+        /// text box.
+        /// </summary>
+        private static void NumValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((NumericUpDown)d).txtNum.Text = e.NewValue.ToString();
+        }
+
+        /// <summary>
+        /// Clamps every value to MiniNum and MaxiNum as the CLR setter does; MaxiNum wins when
+        /// MiniNum is greater.
+        /// </summary>
+        private static object CoerceNumValue(DependencyObject d, object value)
+        {
+            NumericUpDown numericUpDown = (NumericUpDown)d;
+            return Math.Min(numericUpDown.MaxiNum, Math.Max(numericUpDown.MiniNum, (int)value));
+        }
 
         /// <summary>
         /// 每次更改的数量
@@ -36,7 +55,7 @@ namespace Ixvino.WPFUserControl
         /// </xref> 大且为否将设置最大值MaxiNum
         /// </remarks>
         public static readonly DependencyProperty MaxinumProperty =
-            DependencyProperty.Register("MaxiNum", typeof(System.Int32), typeof(NumericUpDown), new FrameworkPropertyMetadata(10));
+            DependencyProperty.Register("MaxiNum", typeof(System.Int32), typeof(NumericUpDown), new FrameworkPropertyMetadata(10, (d, e) => d.CoerceValue(NumValueProperty)));
         /// <summary>
         /// 当前用户控制的最小值
         /// </summary>
@@ -46,7 +65,7 @@ namespace Ixvino.WPFUserControl
         /// </xref>
         /// </remarks>
         public static readonly DependencyProperty MinimunProperty =
-             DependencyProperty.Register("MiniNum", typeof(int), typeof(NumericUpDown), new FrameworkPropertyMetadata(0));
+             DependencyProperty.Register("MiniNum", typeof(int), typeof(NumericUpDown), new FrameworkPropertyMetadata(0, (d, e) => d.CoerceValue(NumValueProperty)));
         /// <summary>
         /// 当前用户控制值
         /// </summary>
@@ -72,10 +91,9 @@ namespace Ixvino.WPFUserControl
                 // stops once the text already matches.
                 txtNum.Text = GetValue(NumValueProperty).ToString();
 
-                // OnChangedValue is static, so every NumericUpDown raises the same event and the
-                // sender is the int value, not the control.
+                // The sender is this control; its NumValue is the new value.
                 if (OnChangedValue != null)
-                    OnChangedValue(NumValue, new EventArgs());
+                    OnChangedValue(this, new EventArgs());
             }
         }
         /// <summary>
@@ -112,10 +130,9 @@ namespace Ixvino.WPFUserControl
         #endregion
         #region ViusalEvent
         /// <summary>
-        /// Static event: a subscriber is held by the type for as long as it stays subscribed, and
-        /// hears changes from all instances.
+        /// Raised by this control alone, which holds its subscribers no longer than it lives.
         /// </summary>
-        public static event EventHandler OnChangedValue;//当当前号码改变者
+        public event EventHandler OnChangedValue;//当当前号码改变者
 
         public delegate void ValueTextChanged(object sender, EventArgs e, String NumValue);
         public event ValueTextChanged ValueTextChangedCompleted;//当文本改变者
@@ -194,7 +211,8 @@ namespace Ixvino.WPFUserControl
         /// <param name="e"></param>
         private void CheckInput(TextCompositionEventArgs e)
         {
-            Regex re = new Regex("[^0-9]+");
+            // A minus sign is let through when MiniNum allows negative values.
+            Regex re = new Regex(MiniNum < 0 ? "[^0-9-]+" : "[^0-9]+");
             e.Handled = re.IsMatch(e.Text);
         }
 

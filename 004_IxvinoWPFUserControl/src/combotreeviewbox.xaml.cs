@@ -54,15 +54,12 @@ namespace Ixvino.WPFUserControl
             set { SetValue(SelectedItemProperty, value); }
         }
         /// <summary>
-        /// SelectedItme의 내용을 string으로 반환
+        /// SelectedValuePath를 string으로 반환
         /// </summary>
         public string SelectedValuePath
         {
-            // Reads and writes SelectedItemProperty rather than SelectedValuePathProperty, so
-            // setting this replaces the selected item with a string; reading it throws if the
-            // selected item is null.
-            get { return GetValue(SelectedItemProperty).ToString(); }
-            set { SetValue(SelectedItemProperty, value); }
+            get { return (string)GetValue(SelectedValuePathProperty); }
+            set { SetValue(SelectedValuePathProperty, value); }
         }
         public IEnumerable ItemSource
         {
@@ -144,11 +141,11 @@ namespace Ixvino.WPFUserControl
         public void EditItem(string header, object tag = null)
         {
             TreeViewMethods.EditItem(treeView, header, tag);
-            // Throws if nothing is selected or the selected item is not a TreeViewItem, because
-            // the cast result is used without a check.
+            // Nothing is edited when no TreeViewItem is selected, and the button keeps its text.
             TreeViewItem temp = treeView.SelectedItem as TreeViewItem;
             //TreeView에서 Edit한 내용을 ComboBox부분에도 반영
-            contentButton.Content = temp.Header.ToString();
+            if (temp != null)
+                contentButton.Content = temp.Header.ToString();
         }
         /// <summary>
         /// 모든 TreeViewItem을 펼친다
