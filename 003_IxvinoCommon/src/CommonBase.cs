@@ -186,18 +186,20 @@ namespace Ixvino.Common
         public static void StartService(string serviceName)
         {
             TimeSpan timeout = TimeSpan.FromMilliseconds(30000);
-            ServiceController _serviceController = new ServiceController();
-            _serviceController.MachineName = ".";
-            _serviceController.ServiceName = serviceName;
-
-            // A service already starting is left alone and not awaited; starting one already
-            // running throws.
-            if (_serviceController.Status != ServiceControllerStatus.StartPending)
+            using (ServiceController _serviceController = new ServiceController())
             {
-                _serviceController.Start();
-                // Throws System.ServiceProcess.TimeoutException if Running is not reached within
-                // 30 seconds.
-                _serviceController.WaitForStatus(ServiceControllerStatus.Running, timeout);
+                _serviceController.MachineName = ".";
+                _serviceController.ServiceName = serviceName;
+
+                // A service already starting is left alone and not awaited; starting one already
+                // running throws.
+                if (_serviceController.Status != ServiceControllerStatus.StartPending)
+                {
+                    _serviceController.Start();
+                    // Throws System.ServiceProcess.TimeoutException if Running is not reached within
+                    // 30 seconds.
+                    _serviceController.WaitForStatus(ServiceControllerStatus.Running, timeout);
+                }
             }
         }
 
@@ -208,16 +210,18 @@ namespace Ixvino.Common
         public static void StopService(string serviceName)
         {
             TimeSpan timeout = TimeSpan.FromMilliseconds(30000);
-            ServiceController _serviceController = new ServiceController();
-            _serviceController.MachineName = ".";
-            _serviceController.ServiceName = serviceName;
-
-            // Already stopped or stopping returns at once without waiting.
-            if (_serviceController.Status != ServiceControllerStatus.Stopped
-                    && _serviceController.Status != ServiceControllerStatus.StopPending)
+            using (ServiceController _serviceController = new ServiceController())
             {
-                _serviceController.Stop();
-                _serviceController.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
+                _serviceController.MachineName = ".";
+                _serviceController.ServiceName = serviceName;
+
+                // Already stopped or stopping returns at once without waiting.
+                if (_serviceController.Status != ServiceControllerStatus.Stopped
+                        && _serviceController.Status != ServiceControllerStatus.StopPending)
+                {
+                    _serviceController.Stop();
+                    _serviceController.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
+                }
             }
         }
 
@@ -232,9 +236,7 @@ namespace Ixvino.Common
             // The check uses the declared T, not the runtime type of source.
             if (!typeof(T).IsSerializable)
             {
-                // When source is null this line throws NullReferenceException before the
-                // ArgumentException is built.
-                throw new ArgumentException("The type must be serializable.", source.ToString());
+                throw new ArgumentException("The type must be serializable.", nameof(source));
             }
 
             if (source != null)
