@@ -35,12 +35,12 @@ namespace DiagnosticsCollector.Common
             using (EventLogSession session = new EventLogSession())
             {
                 XmlDocument exportXmlDocument=new XmlDocument();
-                // Despite the name, this starts one day before StartDate, widening the window by a
-                // day. Example: start 2014-05-10 08:00 gives 2014-05-09 08:00.
-                var startTimeOneDayAfter = startTime.AddDays(-1);
+                // Starts one day before StartDate, widening the window by a day. Example: start
+                // 2014-05-10 08:00 gives 2014-05-09 08:00.
+                var startTimeOneDayBefore = startTime.AddDays(-1);
          
                 // SystemTime in event XML is UTC, so the local times are converted to UTC first.
-                var json = startTimeOneDayAfter.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss");
+                var start = startTimeOneDayBefore.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss");
                 var end = endTime.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss");
 
          
@@ -49,7 +49,7 @@ namespace DiagnosticsCollector.Common
               
                     // Levels 0 to 5 cover every standard level. &gt; and &lt; are escaped because
                     // the filter is embedded in XML parsed by LoadXml.
-                    var filter =String.Format(@"*[System[(Level=0 or Level=1 or Level=2 or Level=3 or Level=4 or Level=5) and TimeCreated[@SystemTime&gt;='{0}' and @SystemTime&lt;='{1}']]]", json, end);
+                    var filter =String.Format(@"*[System[(Level=0 or Level=1 or Level=2 or Level=3 or Level=4 or Level=5) and TimeCreated[@SystemTime&gt;='{0}' and @SystemTime&lt;='{1}']]]", start, end);
                     exportXmlDocument.LoadXml(String.Format(@"<QueryList> <Query Id=""0"" Path= ""Application""> <Select Path= ""Application"">{0}</Select> </Query> </QueryList>", filter));
                     string xmlQuery = exportXmlDocument.OuterXml;
                     // If this export throws, the System export below is skipped as well.

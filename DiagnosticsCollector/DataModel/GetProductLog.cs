@@ -133,7 +133,7 @@ namespace DiagnosticsCollector.DataModel
 
                     const string GetLogConfiguration = "SELECT * FROM Configuration";
 
-                    using (SqlCommand commandGetLogConfiguration = new SqlCommand(@GetLogConfiguration, connNotificationSystem))
+                    using (SqlCommand commandGetLogConfiguration = new SqlCommand(GetLogConfiguration, connNotificationSystem))
                     {
                         using (DataTable dataTable = new DataTable("Configuration"))
                         {
@@ -151,7 +151,7 @@ namespace DiagnosticsCollector.DataModel
                     // Only StartDate bounds this query; EndDate is not applied.
                     const string CommandTextGetLog = @"SELECT TOP 5000 * FROM [IxvinoNotificationSystem].[dbo].[AlarmRecord] WHERE [IxvinoNotificationSystem].[dbo].[AlarmRecord].EventStamp > @startdate";
 
-                    using (SqlCommand commandGetLog = new SqlCommand(@CommandTextGetLog, connNotificationSystem))
+                    using (SqlCommand commandGetLog = new SqlCommand(CommandTextGetLog, connNotificationSystem))
                     {
                         // 依開始時間查詢
                         commandGetLog.Parameters.AddWithValue("@startdate", queryStartTime);
@@ -246,16 +246,16 @@ namespace DiagnosticsCollector.DataModel
             _connectionStorageString.UserID = fd.Account;
             _connectionStorageString.IntegratedSecurity = false;
 
-            using (SqlConnection connNotificationSystem = new SqlConnection())
+            using (SqlConnection connLogExpress = new SqlConnection())
             {
                 try
                 {
-                    connNotificationSystem.ConnectionString = _connectionStorageString.ConnectionString;
-                    connNotificationSystem.Open();
+                    connLogExpress.ConnectionString = _connectionStorageString.ConnectionString;
+                    connLogExpress.Open();
 
                     const string GetVersion = "SELECT @@version as version";
 
-                    using (SqlCommand commandGetVersion = new SqlCommand(GetVersion, connNotificationSystem))
+                    using (SqlCommand commandGetVersion = new SqlCommand(GetVersion, connLogExpress))
                     {
                         using (DataTable dataTable = new DataTable("version"))
                         {
@@ -276,16 +276,16 @@ namespace DiagnosticsCollector.DataModel
 
             // Only the start time is used here; EndDate plays no part.
             DateTime queryStartTime = fd.StartDate;
-            using (SqlConnection connNotificationSystem = new SqlConnection())
+            using (SqlConnection connLogExpress = new SqlConnection())
             {
                 try
                 {
-                    connNotificationSystem.ConnectionString = _connectionStorageString.ConnectionString;
-                    connNotificationSystem.Open();
+                    connLogExpress.ConnectionString = _connectionStorageString.ConnectionString;
+                    connLogExpress.Open();
 
                     const string CommandTextGetLog = @"SELECT TOP 5000 * FROM Log WHERE Log.LogTime > @startdate";
 
-                    using (SqlCommand commandGetLog = new SqlCommand(@CommandTextGetLog,connNotificationSystem))
+                    using (SqlCommand commandGetLog = new SqlCommand(CommandTextGetLog,connLogExpress))
                     {
                         // 依開始時間查詢
                         commandGetLog.Parameters.AddWithValue("@startdate", queryStartTime);
@@ -306,7 +306,7 @@ namespace DiagnosticsCollector.DataModel
                     // the same query.
                     const string GetVersion = "SELECT @@version as version";
 
-                    using (SqlCommand commandGetVersion = new SqlCommand(GetVersion, connNotificationSystem))
+                    using (SqlCommand commandGetVersion = new SqlCommand(GetVersion, connLogExpress))
                     {
                         using (DataTable dataTable = new DataTable("version"))
                         {
@@ -331,16 +331,16 @@ namespace DiagnosticsCollector.DataModel
                 case "AEC":
 
                          _connectionStorageString.InitialCatalog = "AECDB";
-                         using (SqlConnection connNotificationSystem = new SqlConnection())
+                         using (SqlConnection connAECDB = new SqlConnection())
                          {
                              try
                              {
-                                 connNotificationSystem.ConnectionString = _connectionStorageString.ConnectionString;
-                                 connNotificationSystem.Open();
+                                 connAECDB.ConnectionString = _connectionStorageString.ConnectionString;
+                                 connAECDB.Open();
 
                                  const string GetLogConfiguration = "SELECT * FROM Configuration";
 
-                                 using (SqlCommand commandGetLogConfiguration = new SqlCommand(@GetLogConfiguration, connNotificationSystem))
+                                 using (SqlCommand commandGetLogConfiguration = new SqlCommand(GetLogConfiguration, connAECDB))
                                  {
                                      using (DataTable dataTable = new DataTable("Configuration"))
                                      {
@@ -368,16 +368,16 @@ namespace DiagnosticsCollector.DataModel
                 case "ATC":
                     _connectionStorageString.InitialCatalog = "ATC";
 
-                    using (SqlConnection connNotificationSystem = new SqlConnection())
+                    using (SqlConnection connATC = new SqlConnection())
                     {
                         try
                         {
-                            connNotificationSystem.ConnectionString = _connectionStorageString.ConnectionString;
-                            connNotificationSystem.Open();
+                            connATC.ConnectionString = _connectionStorageString.ConnectionString;
+                            connATC.Open();
 
                             const string GetLogConfiguration = "SELECT * FROM Configuration";
 
-                            using (SqlCommand commandGetLogConfiguration = new SqlCommand(@GetLogConfiguration, connNotificationSystem))
+                            using (SqlCommand commandGetLogConfiguration = new SqlCommand(GetLogConfiguration, connATC))
                             {
                                 using (DataTable dataTable = new DataTable("Configuration"))
                                 {
@@ -411,12 +411,12 @@ namespace DiagnosticsCollector.DataModel
         /// ToShortDateString on a DateTime never returns an empty string, so this always returns
         /// the date and never DBNull.
         /// </summary>
-        private object EmptyConvterToDBNull(DateTime str)
+        private object EmptyConvterToDBNull(DateTime dateTime)
         {
             object objret = new object();
-            if (!String.IsNullOrEmpty(str.ToShortDateString()))
+            if (!String.IsNullOrEmpty(dateTime.ToShortDateString()))
             {
-                objret = str;
+                objret = dateTime;
             }
             else
             {

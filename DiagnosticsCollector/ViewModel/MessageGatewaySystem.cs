@@ -81,10 +81,10 @@ namespace DiagnosticsCollector.ViewModel
             // Waits until no msinfo32 process is left, because GetSystemInfo starts it without
             // waiting and the .nfo file may still be being written. If msinfo32 never exits, this
             // loop never ends.
-            Process[] killProcess = Process.GetProcessesByName("msinfo32");
-            while (killProcess.Length >= 1)
+            Process[] msinfo32 = Process.GetProcessesByName("msinfo32");
+            while (msinfo32.Length >= 1)
             {
-                killProcess = Process.GetProcessesByName("msinfo32");
+                msinfo32 = Process.GetProcessesByName("msinfo32");
                 Thread.Sleep(1);
             }
             Common.PackageZipFile packageZipFile=new PackageZipFile();
