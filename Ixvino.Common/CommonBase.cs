@@ -26,7 +26,6 @@ namespace Ixvino.Common
         /// <returns></returns>
         public static string GetMessage(ResourceManager resourceManager, int codeNumber, string cultureID)
         {
-            string Digest = string.Empty;
             string Result = string.Empty;
             string SearchTag = string.Empty;
 
@@ -45,9 +44,6 @@ namespace Ixvino.Common
                 // Any failure, such as an unknown culture name, returns the "Unknow message" text
                 // instead of throwing.
                 Result = string.Format("Unknow message:{0}", SearchTag);
-            }
-            finally
-            {
             }
             return Result;
         }

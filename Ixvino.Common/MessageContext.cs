@@ -37,17 +37,17 @@ namespace Ixvino.Common
         {
             // Replaces the en-US table each time the language raises a change; null clears it, so
             // lookups then fall back to the message id.
-            _languageContext_enus = e.LanguageContext != null ? e.LanguageContext : null;
+            _languageContext_enus = e.LanguageContext;
         }
 
         private static void _language_zhcn_OnLanguageChanged(object sender, LanguageEventArgs e)
         {
-            _languageContext_zhcn = e.LanguageContext != null ? e.LanguageContext : null;
+            _languageContext_zhcn = e.LanguageContext;
         }
 
         private static void _language_zhtw_OnLanguageChanged(object sender, LanguageEventArgs e)
         {
-            _languageContext_zhtw = e.LanguageContext != null ? e.LanguageContext : null;
+            _languageContext_zhtw = e.LanguageContext;
         }
 
         /// <summary>
