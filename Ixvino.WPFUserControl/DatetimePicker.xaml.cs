@@ -130,9 +130,7 @@ namespace Ixvino.WPFUserControl
 
             byte hour, minute, second;
 
-            // The parse result goes into second, not hour; only the success flag is used here and
-            // the value is parsed again below.
-            if (!byte.TryParse(hourTextBox.Text, out second))
+            if (!byte.TryParse(hourTextBox.Text, out hour))
             {
                 hour = 0;
                 // Text that is not a byte (empty, or above 255 such as "300") is treated as hour 0
@@ -158,7 +156,7 @@ namespace Ixvino.WPFUserControl
                 hourTextBox.Text = hour.ToString();
             }
 
-            if (!byte.TryParse(minuteTextBox.Text, out second))
+            if (!byte.TryParse(minuteTextBox.Text, out minute))
             {
                 minute = 0;
                 minuteTextBox.Text = "";

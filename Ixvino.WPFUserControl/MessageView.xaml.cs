@@ -63,9 +63,7 @@ namespace Ixvino.WPFUserControl
         {
             get
             {
-                // The value is turned into text and parsed back into the enum; the names in
-                // MessageResult must match exactly.
-                return (MessageResult)Enum.Parse(typeof(MessageResult), (GetValue(ResultProperty).ToString()));
+                return (MessageResult)GetValue(ResultProperty);
             }
             set
             {
@@ -80,7 +78,7 @@ namespace Ixvino.WPFUserControl
         {
             get
             {
-                return (MessageImage)Enum.Parse(typeof(MessageImage), (GetValue(ImageTypeProperty).ToString()));
+                return (MessageImage)GetValue(ImageTypeProperty);
             }
             set
             {
