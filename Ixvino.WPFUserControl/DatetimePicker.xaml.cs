@@ -139,8 +139,6 @@ namespace Ixvino.WPFUserControl
             }
             else
             {
-                hour = byte.Parse(hourTextBox.Text);
-
                 // byte is unsigned, so the lower branch only matches 0; values from 23 to 255 are
                 // clamped to 23, e.g. "99" becomes "23".
                 if (hour <= 0)
@@ -163,7 +161,6 @@ namespace Ixvino.WPFUserControl
             }
             else
             {
-                minute = byte.Parse(minuteTextBox.Text);
                 // A byte is never below 0, so only the upper clamp to 59 has effect; "75" becomes
                 // "59".
                 if (minute < 0)
@@ -184,7 +181,6 @@ namespace Ixvino.WPFUserControl
             }
             else
             {
-                second = byte.Parse(secondTextBox.Text);
                 if (second < 0)
                 {
                     second = 0;
